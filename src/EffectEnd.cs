@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Animator state behaviour with no overrides of its own.
+/// </summary>
+public class EffectEnd : StateMachineBehaviour
+{
+	public EffectEnd()
+		: base()
+    { }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Animator state behaviour with no overrides of its own.
+/// </summary>
+public class FishDie : StateMachineBehaviour
+{
+}
