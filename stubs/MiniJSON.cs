@@ -1,0 +1,8 @@
+// Stand-in for the MiniJSON helper: hands on to System.Text.Json.
+namespace MiniJSON
+{
+    public static class Json
+    {
+        public static string Serialize(object obj) { return System.Text.Json.JsonSerializer.Serialize(obj); }
+    }
+}
