@@ -1,0 +1,96 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Confirm or cancel dialog for unlocking a cannon slot of the seat in use. cannonDatum, cannonId
+/// and cannonIcon's sprite are set by ControlPanelScript before the object is enabled.
+/// </summary>
+public class PaotaiItemBuyHint : PaotaiSeatBuyHint {
+
+    //要解锁的炮（1-based）
+    public int cannonId;
+
+    // Mirrors the base's private focus flag, so that each opening can put the focus back on sure.
+    private bool isSureFocused = true;
+
+    public new void Operate(ControlPanelScript controlPanel, int key)
+    {
+        if (key >= 0 && key <= 3)
+        {
+            isSureFocused = !isSureFocused;
+        }
+        base.Operate(controlPanel, key);
+    }
+
+    /// <summary>
+    /// Prices the slot at cannonDatum.cost[cannonId - 1]: sure unlocks it when the player can pay,
+    /// otherwise opens the coin or diamond mall.
+    /// </summary>
+    void OnEnable()
+    {
+        if (!isSureFocused)
+        {
+            // A focus key toggles the base's flag back to sure.
+            base.Operate(LevelLoader.controlPanel, 0);
+            isSureFocused = true;
+        }
+        sure.GetComponent<Animation>().wrapMode = WrapMode.Loop;
+        cancel.GetComponent<Animation>().wrapMode = WrapMode.Once;
+
+        int slot = cannonId;
+        int[] price = cannonDatum.cost[slot - 1];
+        bool byMoney = price[0] == 1;
+        if (cannonName != null)
+            cannonName.text = cannonDatum.name + " " + slot + "级";
+        if (cannonDesc != null)
+            cannonDesc.text = "每炮消耗 " + cannonDatum.damage * slot + " 金币";
+        spend.text = "需求：\u3000\u3000\u3000" + price[1];
+        if (spentIcon1 != null)
+            spentIcon1.gameObject.SetActive(byMoney);
+        if (spentIcon2 != null)
+            spentIcon2.gameObject.SetActive(!byMoney);
+
+        cancelText.text = "下次吧";
+        if ((byMoney ? LevelLoader.money : LevelLoader.diamond) >= price[1])
+        {
+            sureText.text = "解锁";
+            sureHandler = () =>
+            {
+                if (byMoney)
+                    LevelLoader.money -= price[1];
+                else
+                    LevelLoader.diamond -= price[1];
+                //统计损失
+                Umeng.GA.Buy("cannon" + (cannonDatum.id - 1) + "_" + slot, 1, price[1]);
+                LevelLoader.unlockedCannonIndex = slot;
+                LevelLoader.usedCannonIndex = slot;
+                //去掉锁定标志
+                Transform lockMark = LevelLoader.controlPanel.cannons[slot - 1].transform.FindChild("Lock");
+                if (lockMark != null)
+                    lockMark.gameObject.SetActive(false);
+            };
+        }
+        else
+        {
+            // Short of coins or diamonds: sure opens the matching mall.
+            sureText.text = "去商城";
+            sureHandler = () =>
+            {
+                if (byMoney)
+                    LevelLoader.controlPanel.mallMoneyScript.gameObject.SetActive(true);
+                else
+                    LevelLoader.controlPanel.mallGoldScript.gameObject.SetActive(true);
+            };
+        }
+    }
+
+    //关闭后继续游戏
+    void OnDisable()
+    {
+        if (LevelLoader.controlPanel != null && LevelLoader.controlPanel.uiMode == ControlPanelScript.UI_MODE_GAME
+            && LevelLoader.controlPanel.fishPool != null)
+        {
+            LevelLoader.controlPanel.fishPool.Resume();
+        }
+    }
+}
