@@ -36,6 +36,9 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
+        /// <summary>Every part of type T in the scene, active or not.</summary>
+        public static List<T> Find<T>() { return objects.SelectMany(o => o.GetComponents<T>()).ToList(); }
+
         /// <summary>
         /// Registers the prefab made by make for a path, or for every path of a folder when the path
         /// ends in "/*" (make gets the file's name). It is made on first use.
@@ -70,7 +73,10 @@ namespace UnityEngine
         public static void Start(string scene)
         {
             foreach (GameObject go in objects.ToList())
+            {
                 go.destroyed = true;
+                go.components.ForEach(c => c.destroyed = true);
+            }
             objects.Clear();
             behaviours.Clear();
             coroutines.Clear();
