@@ -162,6 +162,7 @@ public class MallJiangquanScript : MallScript {
 			} else {
 				requestHint.gameObject.SetActive(true);
 				requestHint.text = "请输入11位正确手机号码";
+				return;
 			}
 		}
 			switch (idx) {
