@@ -42,10 +42,10 @@ static class GameScene
         skill.skill1Count = panel.inGameSkill1;
         panel.scriptEffect1 = skill;
 
-        panel.paotaiItemBuyHint = ItemBuyHint(canvas);
-        panel.mallGoldScript = Mall<MallGoldScript>("MallGold", canvas);
-        panel.mallMoneyScript = Mall<MallMoneyScript>("MallMoney", canvas);
-        panel.hintDialog = Dialog(canvas);
+        panel.paotaiItemBuyHint = B.BuyHint<PaotaiItemBuyHint>("Item", canvas);
+        panel.mallGoldScript = B.Mall<MallGoldScript>("MallGold", canvas);
+        panel.mallMoneyScript = B.Mall<MallMoneyScript>("MallMoney", canvas);
+        panel.hintDialog = B.Dialog(canvas);
     }
 
     /// <summary>The fish pool, inactive until ControlPanelScript starts it.</summary>
@@ -114,49 +114,5 @@ static class GameScene
         fire.generator = pool;
         fire.textScore = pool.score;
         return go;
-    }
-
-    static PaotaiItemBuyHint ItemBuyHint(Transform canvas)
-    {
-        var hint = B.Obj("PaotaiItemBuyHint", canvas, false, true).AddComponent<PaotaiItemBuyHint>();
-        hint.title = B.Text("ItemHintTitle", hint.transform, "解锁炮台");
-        hint.cannonName = B.Text("ItemHintName", hint.transform);
-        hint.cannonDesc = B.Text("ItemHintDesc", hint.transform);
-        hint.cannonIcon = B.Add<Image>("ItemHintIcon", hint.transform);
-        hint.nameIcon = B.Add<Image>("ItemHintNameIcon", hint.transform);
-        hint.spend = B.Text("ItemHintSpend", hint.transform);
-        hint.spentIcon1 = B.Add<Image>("CoinIcon", hint.transform);
-        hint.spentIcon2 = B.Add<Image>("DiamondIcon", hint.transform);
-        hint.sure = B.Button("ItemHintSure", hint.transform);
-        hint.sureText = B.Text("ItemHintSureText", hint.sure.transform);
-        hint.cancel = B.Button("ItemHintCancel", hint.transform);
-        hint.cancelText = B.Text("ItemHintCancelText", hint.cancel.transform);
-        return hint;
-    }
-
-    /// <summary>A mall panel with Layout/Item1..Item5, each with its Value and Rmb texts.</summary>
-    static T Mall<T>(string name, Transform canvas) where T : MallScript
-    {
-        GameObject go = B.Obj(name, canvas, false, true);
-        Transform layout = B.Obj("Layout", go.transform, true, true).transform;
-        for (int i = 1; i <= 5; i++)
-        {
-            Transform item = B.Obj("Item" + i, layout, true, true).transform;
-            B.Text("Value", item);
-            B.Text("Rmb", item);
-        }
-        return go.AddComponent<T>();
-    }
-
-    static PanelHintScript Dialog(Transform canvas)
-    {
-        var dialog = B.Obj("HintDialog", canvas, false, true).AddComponent<PanelHintScript>();
-        dialog.title = B.Text("DialogTitle", dialog.transform);
-        dialog.hint = B.Text("DialogHint", dialog.transform);
-        dialog.sure = B.Button("Sure", dialog.transform);
-        dialog.sureText = B.Text("SureText", dialog.sure.transform);
-        dialog.cancel = B.Button("Cancel", dialog.transform);
-        dialog.cancelText = B.Text("CancelText", dialog.cancel.transform);
-        return dialog;
     }
 }

@@ -32,7 +32,10 @@ public class Host
     {
         Engine.Start("Loading");
         for (int i = 0; i < 300 && Engine.sceneName == "Loading" && !Engine.quit; i++)
+        {
             Engine.Frame();
+            Print();
+        }
         Engine.Frame();
         Print();
     }
@@ -101,6 +104,8 @@ public class Host
             shown.Clear();
             output.WriteLine("[scene " + scene + "]");
         }
+        foreach (Text gone in shown.Keys.Where(t => t == null).ToList())
+            shown.Remove(gone);
         foreach (Text text in Engine.Find<Text>())
         {
             shown.TryGetValue(text, out string before);

@@ -39,10 +39,10 @@ static class IntroScene
         panel.scriptChoujiang = Lottery(canvas);
         panel.paotai = Seats(canvas);
         panel.paotaiBuyHint = panel.paotai.paotaiSeatBuyHint;
-        panel.mallGoldScript = Mall<MallGoldScript>("MallGold", canvas);
-        panel.mallMoneyScript = Mall<MallMoneyScript>("MallMoney", canvas);
+        panel.mallGoldScript = B.Mall<MallGoldScript>("MallGold", canvas);
+        panel.mallMoneyScript = B.Mall<MallMoneyScript>("MallMoney", canvas);
         panel.mallJiangquanScript = TicketMall(canvas);
-        panel.hintDialog = Dialog(canvas);
+        panel.hintDialog = B.Dialog(canvas);
 
         var intro = B.Obj("IntroController").AddComponent<IntroController>();
         intro.bg = B.Obj("Bg", intro.transform);
@@ -137,40 +137,13 @@ static class IntroScene
         seats.equip = Resources.Load<Sprite>("paotai/equip");
         seats.needUnlock = Resources.Load<Sprite>("paotai/needUnlock");
 
-        var hint = B.Obj("PaotaiSeatBuyHint", seats.transform, false, true).AddComponent<PaotaiSeatBuyHint>();
-        hint.title = B.Text("SeatHintTitle", hint.transform, "解锁炮台");
-        hint.cannonName = B.Text("SeatHintName", hint.transform);
-        hint.cannonDesc = B.Text("SeatHintDesc", hint.transform);
-        hint.cannonIcon = B.Add<Image>("SeatHintIcon", hint.transform);
-        hint.nameIcon = B.Add<Image>("SeatHintNameIcon", hint.transform);
-        hint.spend = B.Text("SeatHintSpend", hint.transform);
-        hint.spentIcon1 = B.Add<Image>("CoinIcon", hint.transform);
-        hint.spentIcon2 = B.Add<Image>("DiamondIcon", hint.transform);
-        hint.sure = B.Button("SeatHintSure", hint.transform);
-        hint.sureText = B.Text("SeatHintSureText", hint.sure.transform);
-        hint.cancel = B.Button("SeatHintCancel", hint.transform);
-        hint.cancelText = B.Text("SeatHintCancelText", hint.cancel.transform);
-        seats.paotaiSeatBuyHint = hint;
+        seats.paotaiSeatBuyHint = B.BuyHint<PaotaiSeatBuyHint>("Seat", seats.transform);
         return seats;
-    }
-
-    /// <summary>A mall panel with Layout/Item1..Item5, each with its Value and Rmb texts.</summary>
-    static T Mall<T>(string name, Transform canvas) where T : MallScript
-    {
-        GameObject go = B.Obj(name, canvas, false, true);
-        Transform layout = B.Obj("Layout", go.transform, true, true).transform;
-        for (int i = 1; i <= 5; i++)
-        {
-            Transform item = B.Obj("Item" + i, layout, true, true).transform;
-            B.Text("Value", item);
-            B.Text("Rmb", item);
-        }
-        return go.AddComponent<T>();
     }
 
     static MallJiangquanScript TicketMall(Transform canvas)
     {
-        var mall = Mall<MallJiangquanScript>("MallJiangquan", canvas);
+        var mall = B.Mall<MallJiangquanScript>("MallJiangquan", canvas);
         mall.jiangquan = B.Text("MallJiangquanCount", mall.transform);
         mall.buttonCanOrCant = B.Add<Image>("ExchangeButton", mall.transform);
         mall.canSp = Resources.Load<Sprite>("mall/can");
@@ -185,17 +158,5 @@ static class IntroScene
         mall.showId = B.Text("CardId", mall.showIdKey.transform);
         mall.showKey = B.Text("CardKey", mall.showIdKey.transform);
         return mall;
-    }
-
-    static PanelHintScript Dialog(Transform canvas)
-    {
-        var dialog = B.Obj("HintDialog", canvas, false, true).AddComponent<PanelHintScript>();
-        dialog.title = B.Text("DialogTitle", dialog.transform);
-        dialog.hint = B.Text("DialogHint", dialog.transform);
-        dialog.sure = B.Button("Sure", dialog.transform);
-        dialog.sureText = B.Text("SureText", dialog.sure.transform);
-        dialog.cancel = B.Button("Cancel", dialog.transform);
-        dialog.cancelText = B.Text("CancelText", dialog.cancel.transform);
-        return dialog;
     }
 }
