@@ -383,11 +383,6 @@ public class LevelLoader : MonoBehaviour
                 continue;
             fishsAsyncRquests.Remove(id);
             GameObject prefab = request.asset as GameObject;
-            if (prefab == null)
-            {
-                Debug.LogError("fish prefab missing: fish/" + id);
-                continue;
-            }
             SetFishDatum(prefab, id);
             fishObjs[id] = prefab;
         }
@@ -399,11 +394,6 @@ public class LevelLoader : MonoBehaviour
                 continue;
             fishFormsAsyncRquests.Remove(name);
             GameObject prefab = request.asset as GameObject;
-            if (prefab == null)
-            {
-                Debug.LogError("formation prefab missing: yuzhen/" + name);
-                continue;
-            }
             foreach (Transform member in prefab.transform)
             {
                 SetFishDatum(member.gameObject, member.name);
@@ -417,14 +407,7 @@ public class LevelLoader : MonoBehaviour
 
     private static void SetFishDatum(GameObject obj, string fishId)
     {
-        Fish fish = obj.GetComponent<Fish>();
-        FishDatum datum;
-        if (fish == null || !allFishsDatumById.TryGetValue(fishId, out datum))
-        {
-            Debug.LogError("no fish datum for " + obj.name);
-            return;
-        }
-        fish.datum = datum;
+        obj.GetComponent<Fish>().datum = allFishsDatumById[fishId];
     }
 
     #endregion
@@ -483,10 +466,7 @@ public class LevelLoader : MonoBehaviour
 
     public static List<float[]> GetPathPoints(int pathId)
     {
-        List<float[]> points = null;
-        if (!paths.TryGetValue(pathId, out points))
-            Debug.LogError("no path " + pathId);
-        return points;
+        return paths[pathId];
     }
 
     public static GameObject GetFishObj(string fishId)
@@ -559,32 +539,11 @@ public class LevelLoader : MonoBehaviour
 
     private static void HandleBuyHuafei(string answer)
     {
-        string id = null, key = null;
-        try
+        using (JsonDocument doc = JsonDocument.Parse(answer))
         {
-            using (JsonDocument doc = JsonDocument.Parse(answer))
-            {
-                JsonElement e;
-                if (doc.RootElement.TryGetProperty("id", out e))
-                    id = e.ToString();
-                if (doc.RootElement.TryGetProperty("key", out e))
-                    key = e.ToString();
-            }
+            jiangquan -= HUAFEI_JIANGQUAN;
+            controlPanel.mallJiangquanScript.ShowIdAndKey(doc.RootElement.GetProperty("id").GetString(), doc.RootElement.GetProperty("key").GetString());
         }
-        catch (Exception e)
-        {
-            Debug.Log("buyhf answer unreadable: " + e.Message);
-            return;
-        }
-        if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(key))
-        {
-            Debug.Log("buyhf answer without a card: " + answer);
-            return;
-        }
-
-        jiangquan -= HUAFEI_JIANGQUAN;
-        if (controlPanel != null && controlPanel.mallJiangquanScript != null)
-            controlPanel.mallJiangquanScript.ShowIdAndKey(id, key);
     }
 
     public void UploadUserInfo()
@@ -602,25 +561,10 @@ public class LevelLoader : MonoBehaviour
     public void handlePayResult(string result)
     {
         Debug.Log("pay result " + result);
-        try
+        string[] parts = result.Split(',');
+        if (int.Parse(parts[0]) == 0)
         {
-            string[] parts = result.Split(',');
-            int code = int.Parse(parts[0]);
-            int goodId = int.Parse(parts[1]);
-            if (code == 0)
-            {
-                int gain = MallGoldScript.itemConfigs[goodId - 1][1];
-                diamond += gain;
-                Debug.Log("paid item " + goodId + ": +" + gain + " diamonds");
-            }
-            else
-            {
-                Debug.Log("not paid, code " + code + ", item " + goodId);
-            }
-        }
-        catch (Exception e)
-        {
-            Debug.LogError("bad pay result " + result + ": " + e.Message);
+            diamond += MallGoldScript.itemConfigs[int.Parse(parts[1]) - 1][1];
         }
     }
 
