@@ -1,5 +1,5 @@
-// LevelLoader through the real data files: what the first commit's data classes read, and the rules
-// the jobs rest on.
+// LevelLoader through the real data files: what the first commit's data classes read. The rules the
+// jobs rest on (seats, ticket drops, pay results, kept state) are tested through the jobs.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -35,26 +35,5 @@ public class LevelLoaderTests : Play
         LevelLoader.CheckFishLoading();
         Assert.Equal(3, LevelLoader.isFishLoadingSucc);
         Assert.Same(LevelLoader.allFishsDatumById["a3"], LevelLoader.GetFishObj("a3").GetComponent<Fish>().datum);
-    }
-
-    [Fact]
-    public void ASeatOnceInUseStaysUnlocked()
-    {
-        Assert.True(LevelLoader.IsCannonSeatUnlock(1));
-        Assert.False(LevelLoader.IsCannonSeatUnlock(2));
-        LevelLoader.usingCannonSeatIndex = 1;
-        LevelLoader.usingCannonSeatIndex = 0;
-        Assert.True(LevelLoader.IsCannonSeatUnlock(2));
-        Assert.False(LevelLoader.IsCannonSeatUnlock(3));
-    }
-
-    [Fact]
-    public void TicketDropsStopAtTheLevelsLimit()
-    {
-        host.Start();
-        LevelDatum level = LevelLoader.GetLevel(1);
-        for (int i = 0; i < level.maxJiangquanDropCount; i++)
-            Assert.True(LevelLoader.CheckAndSetJiangquanDrop(level, 1));
-        Assert.False(LevelLoader.CheckAndSetJiangquanDrop(level, 1));
     }
 }
