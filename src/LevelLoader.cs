@@ -69,7 +69,7 @@ public class LevelLoader : MonoBehaviour
         set
         {
             PlayerPrefs.SetInt("Money", value);
-            if (InGame() && controlPanel.inGameMoney != null)
+            if (InGame())
                 controlPanel.inGameMoney.text = value + "";
         }
     }
@@ -81,7 +81,7 @@ public class LevelLoader : MonoBehaviour
         set
         {
             PlayerPrefs.SetInt("Diamond", value);
-            if (InGame() && controlPanel.inGameDiamond != null)
+            if (InGame())
                 controlPanel.inGameDiamond.text = value + "";
         }
     }
@@ -92,7 +92,7 @@ public class LevelLoader : MonoBehaviour
         set
         {
             PlayerPrefs.SetInt("Jiangquan", value);
-            if (InGame() && controlPanel.inGameJiangquan != null)
+            if (InGame())
                 controlPanel.inGameJiangquan.text = "" + value;
         }
     }
@@ -103,7 +103,7 @@ public class LevelLoader : MonoBehaviour
         set
         {
             PlayerPrefs.SetInt("Skill1Count", value);
-            if (InGame() && controlPanel.inGameSkill1 != null)
+            if (InGame())
                 controlPanel.inGameSkill1.text = value + "";
         }
     }

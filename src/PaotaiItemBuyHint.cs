@@ -40,15 +40,11 @@ public class PaotaiItemBuyHint : PaotaiSeatBuyHint {
         int slot = cannonId;
         int[] price = cannonDatum.cost[slot - 1];
         bool byMoney = price[0] == 1;
-        if (cannonName != null)
-            cannonName.text = cannonDatum.name + " " + slot + "级";
-        if (cannonDesc != null)
-            cannonDesc.text = "每炮消耗 " + cannonDatum.damage * slot + " 金币";
+        cannonName.text = cannonDatum.name + " " + slot + "级";
+        cannonDesc.text = "每炮消耗 " + cannonDatum.damage * slot + " 金币";
         spend.text = "需求：\u3000\u3000\u3000" + price[1];
-        if (spentIcon1 != null)
-            spentIcon1.gameObject.SetActive(byMoney);
-        if (spentIcon2 != null)
-            spentIcon2.gameObject.SetActive(!byMoney);
+        spentIcon1.gameObject.SetActive(byMoney);
+        spentIcon2.gameObject.SetActive(!byMoney);
 
         cancelText.text = "下次吧";
         if ((byMoney ? LevelLoader.money : LevelLoader.diamond) >= price[1])
@@ -65,9 +61,7 @@ public class PaotaiItemBuyHint : PaotaiSeatBuyHint {
                 LevelLoader.unlockedCannonIndex = slot;
                 LevelLoader.usedCannonIndex = slot;
                 //去掉锁定标志
-                Transform lockMark = LevelLoader.controlPanel.cannons[slot - 1].transform.FindChild("Lock");
-                if (lockMark != null)
-                    lockMark.gameObject.SetActive(false);
+                LevelLoader.controlPanel.cannons[slot - 1].transform.FindChild("Lock").gameObject.SetActive(false);
             };
         }
         else
