@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Text.Json;
 using System.Xml;
+using MiniJSON;
 using UnityEngine;
 
 /// <summary>
@@ -16,8 +16,6 @@ public class LevelLoader : MonoBehaviour
     //新玩家的初始金币
     private const int START_MONEY = 10000;
     private const int START_SKILL1 = 3;
-    //话费卡（奖券商城第2项）需要的奖券，同 MallJiangquanScript.itemConfigs[1][0]
-    private const int HUAFEI_JIANGQUAN = 800;
 
     /// <summary>
     /// Time limit and energy gain factors by seat index (0-based); higher seats play longer and
@@ -539,11 +537,10 @@ public class LevelLoader : MonoBehaviour
 
     private static void HandleBuyHuafei(string answer)
     {
-        using (JsonDocument doc = JsonDocument.Parse(answer))
-        {
-            jiangquan -= HUAFEI_JIANGQUAN;
-            controlPanel.mallJiangquanScript.ShowIdAndKey(doc.RootElement.GetProperty("id").GetString(), doc.RootElement.GetProperty("key").GetString());
-        }
+        Dictionary<string, object> card = Json.Deserialize(answer) as Dictionary<string, object>;
+        //话费卡是奖券商城的第2项
+        jiangquan -= controlPanel.mallJiangquanScript.GetItemRmbs()[1][0];
+        controlPanel.mallJiangquanScript.ShowIdAndKey(card["id"].ToString(), card["key"].ToString());
     }
 
     public void UploadUserInfo()

@@ -10,30 +10,13 @@ public class PaotaiItemBuyHint : PaotaiSeatBuyHint {
     //要解锁的炮（1-based）
     public int cannonId;
 
-    // Mirrors the base's private focus flag, so that each opening can put the focus back on sure.
-    private bool isSureFocused = true;
-
-    public new void Operate(ControlPanelScript controlPanel, int key)
-    {
-        if (key >= 0 && key <= 3)
-        {
-            isSureFocused = !isSureFocused;
-        }
-        base.Operate(controlPanel, key);
-    }
-
     /// <summary>
     /// Prices the slot at cannonDatum.cost[cannonId - 1]: sure unlocks it when the player can pay,
     /// otherwise opens the coin or diamond mall.
     /// </summary>
     void OnEnable()
     {
-        if (!isSureFocused)
-        {
-            // A focus key toggles the base's flag back to sure.
-            base.Operate(LevelLoader.controlPanel, 0);
-            isSureFocused = true;
-        }
+        isSureButton = true;
         sure.GetComponent<Animation>().wrapMode = WrapMode.Loop;
         cancel.GetComponent<Animation>().wrapMode = WrapMode.Once;
 

@@ -25,7 +25,7 @@ public class PaotaiSeatBuyHint : MonoBehaviour {
     public HandleSure sureHandler { get; set; }
     public HandleCancel cancelHandler { get; set; }
 
-    private bool isSureButton = true;
+    protected bool isSureButton = true;
 
     public delegate void HandleSure();
     public delegate void HandleCancel();

@@ -13,10 +13,10 @@ namespace DG.Tweening
 
     /// <summary>OutQuad is the default ease of a tween.</summary>
     public enum Ease { Linear, InOutQuart, OutQuad }
-    public enum RotateMode { Fast, FastBeyond360 }
-    public enum PathType { Linear, CatmullRom }
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
-    public enum LogBehaviour { Default, Verbose, ErrorsOnly }
+    public enum RotateMode { FastBeyond360 }
+    public enum PathType { CatmullRom }
+    public enum PathMode { Sidescroller2D }
+    public enum LogBehaviour { }
 
     /// <summary>The live tweens, and the frame step that advances them.</summary>
     public static class DOTween
@@ -39,7 +39,7 @@ namespace DG.Tweening
         public static void ClearCachedTweens() => KillAll();
 
         /// <summary>Drops every tween; there is no other state to reset.</summary>
-        public static void Clear(bool destroy = false) => KillAll();
+        public static void Clear() => KillAll();
 
         /// <summary>Called by the engine stand-in once a frame with the frame's game time.</summary>
         internal static void Step(float deltaTime)
@@ -92,9 +92,6 @@ namespace DG.Tweening
         /// <summary>Shows the state at time t of the current cycle.</summary>
         internal abstract void Render(float t);
 
-        /// <summary>Goes back to the start of a cycle, for the next loop.</summary>
-        internal virtual void Restart() { }
-
         public void Play() => playing = true;
         public void Pause() => playing = false;
 
@@ -137,7 +134,6 @@ namespace DG.Tweening
                     return true;
                 }
                 time = duration > 0 ? time - duration : 0;
-                Restart();
                 if (duration <= 0) return false; // an empty cycle loops once a frame
             }
             Render(time);
@@ -209,9 +205,6 @@ namespace DG.Tweening
             }
             last = t;
         }
-
-        // The scripts loop no sequence; a looped one repeats its timing, not its finished tweens.
-        internal override void Restart() => last = 0;
     }
 
     public static class TweenSettingsExtensions
@@ -233,7 +226,7 @@ namespace DG.Tweening
         }
 
         /// <summary>Nothing is recycled here.</summary>
-        public static T SetRecyclable<T>(this T t, bool recyclable = true) where T : Tween => t;
+        public static T SetRecyclable<T>(this T t) where T : Tween => t;
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 
@@ -252,39 +245,30 @@ namespace DG.Tweening
                 p => t.position = Vector3.LerpUnclamped(from, endValue, p));
         }
 
-        public static Tweener DOScale(this Transform t, float endValue, float duration) =>
-            t.DOScale(new Vector3(endValue, endValue, endValue), duration);
-
-        public static Tweener DOScale(this Transform t, Vector3 endValue, float duration)
+        public static Tweener DOScale(this Transform t, float scale, float duration)
         {
-            Vector3 from = default;
+            Vector3 from = default, endValue = new Vector3(scale, scale, scale);
             return new Tweener(t, duration, () => Vector3.Distance(from = t.localScale, endValue),
                 p => t.localScale = Vector3.LerpUnclamped(from, endValue, p));
         }
 
-        /// <summary>Fast takes the shortest way per axis; FastBeyond360 goes from the current angles
-        /// (0 to 360) to the raw end values, so -3600 spins ten turns.</summary>
-        public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        /// <summary>FastBeyond360: goes from the current angles (0 to 360) to the raw end values, so
+        /// -3600 spins ten turns.</summary>
+        public static Tweener DORotate(this Transform t, Vector3 endValue, float duration, RotateMode mode)
         {
-            Vector3 from = default, to = default;
-            return new Tweener(t, duration, () =>
-            {
-                Vector3 e = t.eulerAngles;
-                from = new Vector3(Wrap360(e.x), Wrap360(e.y), Wrap360(e.z));
-                to = mode == RotateMode.FastBeyond360 ? endValue
-                    : from + new Vector3(Shortest(from.x, endValue.x), Shortest(from.y, endValue.y), Shortest(from.z, endValue.z));
-                return Vector3.Distance(from, to);
-            }, p => t.eulerAngles = Vector3.LerpUnclamped(from, to, p));
+            Vector3 from = default;
+            return new Tweener(t, duration, () => Vector3.Distance(from = t.eulerAngles, endValue),
+                p => t.eulerAngles = Vector3.LerpUnclamped(from, endValue, p));
         }
 
         /// <summary>Moves the world position from where the target is at start through the waypoints,
         /// at constant speed along the curve; with SetLookAt it turns the z rotation along the path.</summary>
-        public static Tweener DOPath(this Transform t, Vector3[] path, float duration, PathType pathType = PathType.Linear,
-            PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        public static Tweener DOPath(this Transform t, Vector3[] path, float duration, PathType pathType,
+            PathMode pathMode, int resolution = 10, Color? gizmoColor = null)
         {
             Path curve = null;
             Tweener tween = null;
-            tween = new Tweener(t, duration, () => (curve = new Path(pathType, t.position, path, resolution)).length, p =>
+            tween = new Tweener(t, duration, () => (curve = new Path(t.position, path, resolution)).length, p =>
             {
                 Vector3 position = curve.GetPoint(p);
                 t.position = position;
@@ -297,8 +281,8 @@ namespace DG.Tweening
             return tween;
         }
 
-        /// <summary>A linear move with numJumps arcs of height jumpPower on top (snapping is ignored).</summary>
-        public static Tweener DOJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        /// <summary>A linear move with numJumps arcs of height jumpPower on top.</summary>
+        public static Tweener DOJump(this Transform t, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
             Vector3 from = default;
             return new Tweener(t, duration, () => Vector3.Distance(from = t.position, endValue), p =>
@@ -306,15 +290,15 @@ namespace DG.Tweening
                     + new Vector3(0, jumpPower * Mathf.Abs(Mathf.Sin(p * numJumps * Mathf.PI)), 0));
         }
 
-        /// <summary>Shakes the z rotation by up to strength.z, vibrato times a second, and returns to
-        /// the start (randomness is ignored, so the game's random sequence is untouched).</summary>
-        public static Tweener DOShakeRotation(this Transform t, float duration, Vector3 strength, int vibrato = 10,
-            float randomness = 90, bool fadeOut = true)
+        /// <summary>Shakes the z rotation by up to strength.z, vibrato times a second, fading out, and
+        /// returns to the start (randomness is ignored, so the game's random sequence is untouched).</summary>
+        public static Tweener DOShakeRotation(this Transform t, float duration, Vector3 strength, int vibrato,
+            float randomness, bool fadeOut)
         {
             Vector3 from = default;
             return new Tweener(t, duration, () => { from = t.localEulerAngles; return 1; }, p =>
             {
-                float amount = p >= 1 ? 0 : (fadeOut ? 1 - p : 1) * Mathf.Sin(p * duration * vibrato * 2 * Mathf.PI);
+                float amount = p >= 1 ? 0 : (1 - p) * Mathf.Sin(p * duration * vibrato * 2 * Mathf.PI);
                 t.localEulerAngles = new Vector3(from.x, from.y, from.z + strength.z * amount);
             }).SetEase(Ease.Linear);
         }
@@ -343,34 +327,25 @@ namespace DG.Tweening
                 set(c);
             });
         }
-
-        static float Wrap360(float a) => (a % 360 + 360) % 360;
-
-        static float Shortest(float from, float to)
-        {
-            float d = Wrap360(to - from);
-            return d > 180 ? d - 360 : d;
-        }
     }
 }
 
 namespace DG.Tweening.Plugins.Core.PathCore
 {
-    /// <summary>The curve DOPath moves along: the start point and the waypoints, each segment
-    /// sampled `resolution` times (CatmullRom) into a polyline that is walked by distance.</summary>
+    /// <summary>The curve DOPath moves along: the start point and the waypoints, each CatmullRom
+    /// segment sampled `resolution` times into a polyline that is walked by distance.</summary>
     public class Path
     {
         readonly List<Vector3> points = new List<Vector3>();
         readonly List<float> distances = new List<float>(); // from the start to each point
 
-        public Path(PathType type, Vector3 start, Vector3[] waypoints, int resolution)
+        public Path(Vector3 start, Vector3[] waypoints, int resolution)
         {
             var w = new List<Vector3> { start };
             w.AddRange(waypoints);
             Add(start);
             for (int i = 0; i + 1 < w.Count; i++)
             {
-                if (type == PathType.Linear) { Add(w[i + 1]); continue; }
                 Vector3 p0 = w[Math.Max(i - 1, 0)], p1 = w[i], p2 = w[i + 1], p3 = w[Math.Min(i + 2, w.Count - 1)];
                 int n = Math.Max(1, resolution);
                 for (int s = 1; s <= n; s++) Add(CatmullRom(p0, p1, p2, p3, s / (float)n));

@@ -242,13 +242,13 @@ namespace UnityEngine
 
     /// <summary>
     /// A running coroutine: yield null waits a frame, WaitForSeconds game time, an AsyncOperation or
-    /// WWW until done, a nested IEnumerator or Coroutine until it ends.
+    /// WWW until done, a Coroutine until it ends.
     /// </summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
         static readonly object go = new object();
-        readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        readonly IEnumerator routine;
         object waiting = go;
         int waitFrame;
         float waitUntil;
@@ -257,7 +257,7 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            stack.Push(routine);
+            this.routine = routine;
         }
 
         bool Ready()
@@ -275,45 +275,34 @@ namespace UnityEngine
 
         internal void Step()
         {
-            while (stack.Count > 0)
+            while (Ready())
             {
-                if (!Ready())
-                    return;
-                IEnumerator top = stack.Peek();
                 bool more;
                 try
                 {
-                    more = top.MoveNext();
+                    more = routine.MoveNext();
                 }
                 catch (Exception e)
                 {
                     Debug.LogException(e);
-                    break;
+                    more = false;
                 }
                 if (!more)
                 {
-                    stack.Pop();
-                    waiting = go;
-                    continue;
+                    done = true;
+                    return;
                 }
-                waiting = top.Current;
+                waiting = routine.Current;
                 waitFrame = Engine.frame;
                 if (waiting is WaitForSeconds w)
                     waitUntil = Time.time + w.seconds;
-                if (waiting is IEnumerator nested)
-                {
-                    stack.Push(nested);
-                    waiting = go;
-                }
             }
-            stack.Clear();
-            done = true;
         }
     }
 
-    public class AsyncOperation : YieldInstruction
+    public abstract class AsyncOperation : YieldInstruction
     {
-        public virtual bool isDone { get { return true; } }
+        public abstract bool isDone { get; }
         public virtual float progress { get { return isDone ? 1f : 0f; } }
         public virtual bool allowSceneActivation { get; set; } = true;
     }
@@ -380,19 +369,13 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static int GetInt(string key, int defaultValue = 0) { return HasKey(key) ? int.Parse(Values[key]) : defaultValue; }
-        public static string GetString(string key, string defaultValue = "") { return HasKey(key) ? Values[key] : defaultValue; }
+        public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out string v) ? int.Parse(v) : defaultValue; }
+        public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
 
         public static void SetString(string key, string value)
         {
             Values[key] = value;
-            Save();
-        }
-
-        public static void Save()
-        {
             if (file != null)
                 File.WriteAllText(file, JsonSerializer.Serialize(Values));
         }

@@ -25,7 +25,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !(o is null) && !o.destroyed; }
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name; }
 
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj)
@@ -36,8 +35,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object obj)
         {
-            GameObject go = obj as GameObject ?? (obj as Component).gameObject;
-            go.transform.root.gameObject.keep = true;
+            ((GameObject)obj).keep = true;
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -178,14 +176,12 @@ namespace UnityEngine
         internal bool keep;
         string objectTag = "Untagged";
 
+        /// <summary>With typeof(RectTransform), a UI object.</summary>
         public GameObject(string name = "New Game Object", params Type[] components)
         {
             this.name = name;
             Attach(components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform());
             Engine.objects.Add(this);
-            foreach (Type t in components)
-                if (t != typeof(RectTransform) && t != typeof(Transform))
-                    AddComponent(t);
         }
 
         // A clone of src with clones of its components (the tree is linked by the caller).
@@ -233,11 +229,9 @@ namespace UnityEngine
             Engine.Refresh(this);
         }
 
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-
-        public Component AddComponent(Type type)
+        public T AddComponent<T>() where T : Component
         {
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (T)Activator.CreateInstance(typeof(T), true);
             Attach(c);
             Engine.Refresh(this);
             return c;
@@ -245,15 +239,15 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 
-        /// <summary>Depth first, this object first; inactive children are skipped unless asked for.</summary>
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        /// <summary>Depth first, this object first; inactive children are skipped.</summary>
+        public T[] GetComponentsInChildren<T>()
         {
             var found = new List<T>(GetComponents<T>());
             foreach (Transform child in transform.children)
-                if (includeInactive || child.gameObject.activeSelf)
-                    found.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
+                if (child.gameObject.activeSelf)
+                    found.AddRange(child.gameObject.GetComponentsInChildren<T>());
             return found.ToArray();
         }
 
@@ -279,8 +273,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 
         /// <summary>Lets an engine part copy what must not be shared with its clone.</summary>
         internal virtual void OnCloned() { }
@@ -341,7 +334,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
-        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public Transform Find(string name) { return children.FirstOrDefault(c => c.name == name); }

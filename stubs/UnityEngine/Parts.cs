@@ -48,7 +48,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
     }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
+    public enum WrapMode { Once = 1, Loop = 2 }
 
     /// <summary>Calls functionName (with parameter, if any) on the object's scripts at time.</summary>
     public class AnimationEvent
@@ -76,7 +76,6 @@ namespace UnityEngine
     {
         public float time;
         public WrapMode wrapMode = WrapMode.Once;
-        public string name { get { return clip.name; } }
         internal AnimationClip clip;
         internal bool playing;
         bool fresh;

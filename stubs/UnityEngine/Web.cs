@@ -18,11 +18,7 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
         readonly Task<string> request;
 
-        public WWW(string url, WWWForm form)
-        {
-            this.url = url;
-            request = Post(url, form);
-        }
+        public WWW(string url, WWWForm form) { request = Post(url, form); }
 
         static async Task<string> Post(string url, WWWForm form)
         {
@@ -33,7 +29,6 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return request.IsCompleted; } }
         public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
         /// <summary>Null when the answer came; else what went wrong.</summary>
