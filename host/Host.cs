@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -56,17 +57,29 @@ public class Host
             case "wait":
                 Wait(float.Parse(arg));
                 break;
+            case "sleep":
+                // Game time at the pace of real time, as on the box: the server's answer and the
+                // ticket mall's timeout come in real time.
+                for (float t = 0; t < float.Parse(arg) && !Engine.quit; t += Engine.frameTime)
+                {
+                    Thread.Sleep((int)(Engine.frameTime * 1000));
+                    Engine.Frame();
+                    Print();
+                }
+                break;
             case "type":
                 if (InputField.focused != null)
                     InputField.focused.text = arg;
                 Engine.Frame();
                 break;
             case "click":
-                GameObject target = GameObject.Find(arg);
+                // "click NAME VALUE" hands the value on, as the Android layer's messages do.
+                string[] nameValue = arg.Split(' ', 2);
+                GameObject target = GameObject.Find(nameValue[0]);
                 if (target != null)
-                    target.SendMessage("Click");
+                    target.SendMessage("Click", nameValue.Length > 1 ? nameValue[1] : null);
                 else
-                    output.WriteLine("no object " + arg);
+                    output.WriteLine("no object " + nameValue[0]);
                 Engine.Frame();
                 break;
             default:
@@ -109,7 +122,10 @@ public class Host
         foreach (Text text in Engine.Find<Text>())
         {
             shown.TryGetValue(text, out string before);
-            if (text.text != (before ?? "") && text.isActiveAndEnabled)
+            // A hidden text is forgotten, so that it is printed again when it shows again.
+            if (!text.isActiveAndEnabled)
+                shown.Remove(text);
+            else if (text.text != (before ?? ""))
             {
                 shown[text] = text.text;
                 output.WriteLine(text.name + ": " + text.text.Replace("\n", "\\n"));

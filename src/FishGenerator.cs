@@ -397,13 +397,12 @@ public class FishGenerator : MonoBehaviour
                             LevelLoader.controlPanel.DoDialogHint("恭喜您", "回主界面吧",
                                 () =>
                                 {
-                                    LevelLoader.choosedLevel++;
-                                    LoadingHandler.flagToTarget = 1;
+                                    LoadingHandler.flagToTarget = 2;
                                     SceneManager.LoadScene("Loading");
                                 },
                                 () =>
                                 {
-                                    LoadingHandler.flagToTarget = 1;
+                                    LoadingHandler.flagToTarget = 2;
                                     SceneManager.LoadScene("Loading");
                                 },
                                 "确定", "确定"

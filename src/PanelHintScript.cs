@@ -85,13 +85,15 @@ public class PanelHintScript : MonoBehaviour {
         ShowFocus();
     }
 
-    // Closing goes on with the level, as PaotaiSeatBuy.OnDisable does.
+    // Closing goes on with the level, as PaotaiSeatBuy.OnDisable does; over a mall the level stays
+    // paused until the mall closes (MallScript.HideMall).
     void OnDisable()
     {
-        if (LevelLoader.controlPanel != null && LevelLoader.controlPanel.uiMode == ControlPanelScript.UI_MODE_GAME
-            && LevelLoader.controlPanel.fishPool != null)
+        ControlPanelScript panel = LevelLoader.controlPanel;
+        if (panel != null && panel.uiMode == ControlPanelScript.UI_MODE_GAME && panel.fishPool != null
+            && !panel.mallMoneyScript.gameObject.activeSelf && !panel.mallGoldScript.gameObject.activeSelf)
         {
-            LevelLoader.controlPanel.fishPool.Resume();
+            panel.fishPool.Resume();
         }
     }
 }

@@ -61,12 +61,11 @@ public class MenuTests : Play
         Assert.NotEqual(fish, Engine.Find<IntroController>()[0].fishs[0].transform.position);
         Assert.Contains("Fps: ", shown);
 
-        panel.Click("0,0");   // the Android layer's up, down then up
-        panel.Click("0,1");
+        Run("click Canvas 0,0", "click Canvas 0,1");   // the Android layer's up, down then up
         Assert.Equal(1, panel.choosedButton);
         Run("up", "up");
         Assert.Equal(0, panel.choosedButton);
-        panel.Click("4,0");
+        Run("click Canvas 4,0");
         Assert.True(panel.gamemodChoose.gameObject.activeSelf);
         Run("back");
         Assert.False(panel.gamemodChoose.gameObject.activeSelf);
@@ -120,11 +119,13 @@ public class MenuTests : Play
         ControlPanelScript panel = Menu();
         string shown = Run("enter", "right", "enter");
         Assert.Contains("DialogTitle: 开启100倍场", shown);
+        Assert.Contains("【青龙】", shown);
         Assert.Contains("SureText: 前往", shown);
         Run("enter");
         Assert.True(panel.paotai.gameObject.activeSelf);
         Assert.Equal(4, panel.paotai.choosed);
         Assert.Equal("Intro", Engine.sceneName);
+        Assert.Contains("SeatHintName: 青龙炮台", Run("enter"));
     }
 
     [Fact]

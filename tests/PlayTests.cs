@@ -72,7 +72,7 @@ public class PlayTests : Play
         Assert.Contains("CoinUse(Clone): -1", shown);
         Assert.Contains("Money: 9999", shown);
 
-        shown = Run("wait 6");
+        shown = Run(Enumerable.Repeat("wait 0.5", 12).ToArray());
         Assert.Matches("Count: [1-9]/5", shown);
         Assert.Matches(@"MoneyAdd: \+[1-9]", shown);
         Assert.Equal(LevelLoader.money + "", panel.inGameMoney.text);
@@ -92,6 +92,16 @@ public class PlayTests : Play
         Assert.True(panel.mallMoneyScript.gameObject.activeSelf);
         Assert.True(panel.isGamePause);
         Assert.Equal(0, LevelLoader.money);
+
+        // Too few diamonds to buy: cancelling that dialog leaves the level paused under the mall.
+        shown = Run("enter");
+        Assert.Contains("钻石不足，是否前往商城？", shown);
+        Run("back");
+        string time = panel.fishPool.leftTimeText.text;
+        Run("wait 2");
+        Assert.True(panel.mallMoneyScript.gameObject.activeSelf);
+        Assert.True(panel.isGamePause);
+        Assert.Equal(time, panel.fishPool.leftTimeText.text);
     }
 
     [Fact]
@@ -139,6 +149,29 @@ public class PlayTests : Play
         Run("enter", "wait 3");
         Assert.Equal("Game", Engine.sceneName);
         Assert.Equal(2, LevelLoader.choosedLevel);
+    }
+
+    [Fact]
+    public void TimeUpOnTheLastLevelPassedCongratulatesAndReturnsToTheLevels()
+    {
+        Enter(12);
+        pool.quests.passLevel = true; // the goal reached earlier in the play
+        string shown = Run("wait 240");
+        Assert.Contains("DialogTitle: 恭喜您", shown);
+        Run("enter", "wait 3");
+        Assert.Equal("Intro", Engine.sceneName);
+        Assert.True(panel.scriptLevels.gameObject.activeSelf);
+        Assert.Equal(12, LevelLoader.choosedLevel);
+    }
+
+    [Fact]
+    public void FishKeepComingUntilTheTimeIsUpOnTheBestSeat()
+    {
+        LevelLoader.usingCannonSeatIndex = 3;
+        Enter(1);
+        Run("wait 170");
+        Assert.NotEmpty(LiveFish());
+        Assert.Equal("00:09", panel.fishPool.leftTimeText.text.Substring(0, 5));
     }
 
     [Fact]
@@ -298,6 +331,7 @@ public class PlayTests : Play
         string shown = Run("wait 2");
         Assert.Equal("Game", Engine.sceneName);
         Assert.Contains("LeftTime: 01:27", shown);
+        Assert.Contains("DialogHint: 是否离开关卡？", Run("back"));
     }
 
     [Fact]
