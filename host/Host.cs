@@ -58,14 +58,9 @@ public class Host
                 Wait(float.Parse(arg));
                 break;
             case "sleep":
-                // Game time at the pace of real time, as on the box: the server's answer and the
-                // ticket mall's timeout come in real time.
-                for (float t = 0; t < float.Parse(arg) && !Engine.quit; t += Engine.frameTime)
-                {
-                    Thread.Sleep((int)(Engine.frameTime * 1000));
-                    Engine.Frame();
-                    Print();
-                }
+                // Real time passes for the server's answer and the ticket mall's timeout.
+                Thread.Sleep((int)(float.Parse(arg) * 1000));
+                Engine.Frame();
                 break;
             case "type":
                 if (InputField.focused != null)
