@@ -28,6 +28,11 @@ public class Bullet : MonoBehaviour
 	{
 		colli=GetComponent<CircleCollider2D>();
 	}
+	// A bullet taken back from the pool bounces afresh.
+	void OnEnable ()
+	{
+		reflectTimes=0;
+	}
 	/// <summary>
 	/// Only energy bullets keep damaging fish they overlap; normal bullets are switched off on
 	/// their first fish hit.
@@ -205,7 +210,7 @@ public class Bullet : MonoBehaviour
 					angle=90-angle;			
 					angle=90+angle;			
 				}else {
-					angle=360-angle;
+					angle=540-angle;
 				}
 			}else{
 				return;

@@ -40,6 +40,8 @@ public class CannonFire : MonoBehaviour
     bullet.gameObject.SetActive(false);
     if (bullet.tweener != null)
       bullet.tweener.Kill(false);
+    if (bullet.isEnerge)
+      Destroy(bullet.gameObject);
   }
   public void FireEnd()
   {
@@ -70,6 +72,13 @@ public class CannonFire : MonoBehaviour
   }
   public static Bullet GetFromPool(string name, Transform parent)
   {
+    // An idle normal bullet of this cannon; energy bullets are not reused.
+    foreach (Transform child in parent)
+    {
+      Bullet bullet = child.GetComponent<Bullet>();
+      if (bullet != null && child.name == name && !child.gameObject.activeSelf && !bullet.isEnerge)
+        return bullet;
+    }
     return null;
   }
   // Update is called once per frame
@@ -129,7 +138,7 @@ public class CannonFire : MonoBehaviour
 		}
     bool futou=LevelLoader.controlPanel.fishPool.isEnergeAttack;
     float cost= this.cost;
-    if(futou){
+    if(futou && LevelLoader.money>=cost){
       // Each shot during an energy attack takes 0.05 off the energy meter.
       LevelLoader.controlPanel.fishPool.AddSp(-0.05f);
     }
@@ -166,7 +175,7 @@ public class CannonFire : MonoBehaviour
         string name = "Bullet" + cannonId;
         GameObject go=null;
         var bullet = GetFromPool(name, pool.transform);
-        // GetFromPool always returns null here, so every shot instantiates a new bullet.
+        // A new bullet is instantiated only when the pool has none idle.
         if(bullet==null){
           go = Instantiate(bulletPositionObj, transform.position, Quaternion.identity, pool.transform);
           go.SetActive(true);

@@ -507,9 +507,9 @@ public class ControlPanelScript : MonoBehaviour
                         fishPool.Pause();
 
                         hintDialog.gameObject.SetActive(true);
-                        // The check reads the PlayerPrefs diamond count, not LevelLoader.diamond,
-                        // and requires more than 10, although only 10 is deducted.
-                        if (PlayerPrefs.GetInt("Diamond", 0) > 10)
+                        // The check reads the PlayerPrefs diamond count, which LevelLoader.diamond
+                        // keeps, and requires the 10 that are deducted.
+                        if (PlayerPrefs.GetInt("Diamond", 0) >= 10)
                         {
                             hintDialog.title.text = "提示";
                             hintDialog.hint.text = "是否花费<color=#FF0000> 10钻石 </color>，\n购买 <color=#FF0000> 3次 </color>技能？";

@@ -115,7 +115,7 @@ public class FishGenerator : MonoBehaviour
         asrc = GetComponent<AudioSource>();
         isEnergeAttack = false;
         // If the level still can't be found after reloading, this returns early and leaves the
-        // wave arrays unallocated; Update retries the lookup each frame.
+        // wave arrays unallocated; Update retries the lookup each frame and runs Start once found.
         level = LevelLoader.GetLevel(LevelLoader.choosedLevel);
         if(level==null)
         {
@@ -328,10 +328,8 @@ public class FishGenerator : MonoBehaviour
             }
 
 
-            // This path does not rebuild generating or fishNameRnds; waves without a name list are
-            // skipped below.
-            timeRecords = new float[level.timeData.Length];
-            generateCounts = new int[level.timeData.Length];
+            // Found at last: the level is set up as Start would have done.
+            Start();
         }
 
         if (pause)
@@ -738,10 +736,9 @@ public class FishGenerator : MonoBehaviour
                     cMoneyC.transform.localPosition = Vector2.zero;
                     child.moneyCircle = cMoneyC;
                     var width = child.render.sprite.texture.width;
-                    // Integer division: a 512-pixel texture gives 2 × 0.5 = 1.0, and anything
-                    // under 256 gives 0. The result is capped at 1.5, then divided by the fish
-                    // scale to cancel the parent's scale.
-                    float scaleAtt1 = width / 256;
+                    // A 512-pixel texture gives 2 × 0.5 = 1.0 and a 128-pixel one 0.25. The result
+                    // is capped at 1.5, then divided by the fish scale to cancel the parent's scale.
+                    float scaleAtt1 = width / 256f;
                     scaleAtt1 *= 0.5f;
                     scaleAtt1 = Mathf.Min(1.5f,scaleAtt1);
                     scaleAtt1 /= child.datum.scale;
@@ -761,7 +758,7 @@ public class FishGenerator : MonoBehaviour
                 cMoney.transform.localPosition = Vector2.zero;
                 child.moneyCircle = cMoney;
                 var width = child.render.sprite.texture.width;
-                float scaleAtt1 = width / 256;
+                float scaleAtt1 = width / 256f;
                 scaleAtt1 *= 0.5f;
                 scaleAtt1 = Mathf.Min(1.5f,scaleAtt1);
                 scaleAtt1 /= child.datum.scale;

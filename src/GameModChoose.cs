@@ -65,11 +65,11 @@ public class GameModChoose : MonoBehaviour {
             }
             return;
         }
-        // The levels page also receives the key, but the grid below still moves. The same key
-        // drives both screens.
+        // While the levels page is open, it alone takes the key.
         if (scriptLevels != null && scriptLevels.gameObject.activeSelf)
         {
             scriptLevels.Operate(controlPanelScript, idx, type);
+            return;
         }
         int tx = x, ty = y;
         switch (idx)

@@ -27,7 +27,7 @@ public class MallMoneyScript : MallScript {
 		int[] values = GetItemRmbs()[id - 1];
 		if(LevelLoader.diamond >= values[0]) {
 			LevelLoader.diamond -= values[0];
-			LevelLoader.money += values[1] * 2;
+			LevelLoader.money += values[1];
 			Umeng.GA.Buy("money", values[1], values[0]);
 			gameObject.SetActive(false);
 		} else {

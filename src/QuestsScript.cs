@@ -21,10 +21,11 @@ public class QuestsScript : MonoBehaviour {
     private Vector3 prog;
     private Dictionary<string, int> fishCount = new Dictionary<string, int>();
     /// <summary>
-    /// Running total shared by AddScore and AddMoney. ShowTargets shows only one goal, money before
+    /// Running totals of AddScore and AddMoney. ShowTargets shows only one goal, money before
     /// score, yet each adder counts toward its own goal whenever it is nonzero.
     /// </summary>
     private int count = 0;
+    private int moneyCount = 0;
     public bool passLevel = false;
     internal bool showHintPanel = false;
 
@@ -54,14 +55,14 @@ public class QuestsScript : MonoBehaviour {
             return;
         if (quest.money == 0)
             return;
-        count += money;
-        nowValue.text = count + "/" + quest.money;
-        prog.x = (count+0f) / quest.money;
+        moneyCount += money;
+        nowValue.text = moneyCount + "/" + quest.money;
+        prog.x = (moneyCount+0f) / quest.money;
         if (prog.x > 1f)
             prog.x = 1f;
         progress.transform.localScale = prog;
 
-        if (count >= quest.money)
+        if (moneyCount >= quest.money)
         {
             PassLevel();
         }

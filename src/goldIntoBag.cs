@@ -32,9 +32,8 @@ public class GoldIntoBag : MonoBehaviour {
         Debug.Log("hellll");
         transform.DOJump(score.transform.position, 2, 3, 0.5f).OnComplete(() =>
         {
-            // Destroys only this component, not the GameObject, so the coin itself stays in the
-            // scene.
-            Destroy(this);
+            // The coin has reached the bag and leaves the scene.
+            Destroy(gameObject);
             Text text = score.GetComponent<Text>();
             // Expects the score text to be a plain integer, otherwise int.Parse throws. Each coin
             // adds 2.

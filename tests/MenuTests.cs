@@ -223,9 +223,9 @@ public class MenuTests : Play
     public void CoinMallTradesDiamondsForCoins()
     {
         ControlPanelScript panel = Menu(("Diamond", 30));
-        Run("enter", "up", "right", "enter", "enter");
+        Assert.Contains("Rmb: 20000", Run("enter", "up", "right", "enter", "enter"));
         Assert.Equal(10, LevelLoader.diamond);
-        Assert.Equal(10000 + 40000, LevelLoader.money);
+        Assert.Equal(10000 + 20000, LevelLoader.money);
         Assert.False(panel.mallMoneyScript.gameObject.activeSelf);
     }
 

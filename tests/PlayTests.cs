@@ -82,6 +82,22 @@ public class PlayTests : Play
     }
 
     [Fact]
+    public void BulletsBounceBackOffTheRightEdgeAndComeBackFromThePool()
+    {
+        Enter(1);
+        Run("enter", "wait 0.2");
+        Bullet bullet = Engine.Find<Bullet>().First(b => b.gameObject.activeInHierarchy);
+        // Heading down-right (300 degrees) past the right edge, it turns down-left (240).
+        bullet.transform.position = new Vector3(6.5f, 0, 0);
+        bullet.transform.localEulerAngles = new Vector3(0, 0, 300 - 90);
+        Engine.Frame();
+        Assert.Equal(240 - 90, bullet.transform.localEulerAngles.z, 2);
+        // A shot takes a bullet back from the pool, so few lie idle there.
+        Run("wait 30");
+        Assert.InRange(Engine.Find<Bullet>().Count(b => !b.gameObject.activeSelf && b.transform.parent == pool.transform), 0, 2);
+    }
+
+    [Fact]
     public void TooFewCoinsStopsFiringAndOpensTheCoinMall()
     {
         LevelLoader.money = 2;
@@ -122,6 +138,16 @@ public class PlayTests : Play
         Assert.Equal(2, LevelLoader.choosedLevel);
         Assert.Contains("QuestTarget: 目标：达到60金钱", shown);
         Assert.Contains("QuestNow: 0/60", shown);
+    }
+
+    [Fact]
+    public void MoneyAndScoreGoalsCountApart()
+    {
+        Enter(2);
+        pool.quests.quest.score = 100;
+        pool.quests.KillFish(LevelLoader.allFishsDatumById["a8"]);   // 50 coins, 30 points
+        Assert.False(pool.quests.passLevel);
+        Assert.Equal("50/60", pool.quests.nowValue.text);
     }
 
     [Fact]
