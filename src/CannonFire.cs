@@ -60,10 +60,15 @@ public class CannonFire : MonoBehaviour
       LevelLoader.controlPanel.cannon = cannon2;
       cannon = cannon2;
       cannon.SetActive(true);
-      // Auto fire carries over to the new cannon only if its index is within the unlocked range.
+      // Auto fire carries over to the new cannon only if its index is within the unlocked range,
+      // where it is also saved as the used cannon.
       if (index > LevelLoader.unlockedCannonIndex)
       {
         auto = false;
+      }
+      else
+      {
+        LevelLoader.usedCannonIndex = index;
       }
 			cannon.GetComponent<CannonFire>().autoFire = auto;
 			if(auto)

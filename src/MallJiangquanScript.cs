@@ -167,6 +167,7 @@ public class MallJiangquanScript : MallScript {
 		}
 			switch (idx) {
 				case 6:
+					input.SetActive(false);
 					gameObject.SetActive(false);
 					break;
 				case 3:

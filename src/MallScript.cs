@@ -15,8 +15,10 @@ public abstract class MallScript : MonoBehaviour {
 		HideMall ();
 	}
 
+	// The level stays paused while the other mall is still open; its own closing resumes it.
 	public void HideMall() {
-		if(LevelLoader.controlPanel.uiMode == 1) {
+		ControlPanelScript panel = LevelLoader.controlPanel;
+		if(panel.uiMode == 1 && !panel.mallMoneyScript.gameObject.activeSelf && !panel.mallGoldScript.gameObject.activeSelf) {
 			LevelLoader.controlPanel.fishPool.GetComponent<FishGenerator>().Resume();
 		}
 	}

@@ -60,5 +60,10 @@ public class PhoneCreditTests : Play
         Assert.True(LevelLoader.controlPanel.mallJiangquanScript.input.activeSelf);
         Assert.False(LevelLoader.controlPanel.mallJiangquanScript.waitingForResp);
         Assert.Equal(900, LevelLoader.jiangquan);
+
+        // Back drops the number: the mall opened again buys item 1.
+        Run("back", "enter", "enter");
+        Assert.False(LevelLoader.controlPanel.mallJiangquanScript.input.activeSelf);
+        Assert.Equal(880, LevelLoader.jiangquan);
     }
 }

@@ -118,6 +118,12 @@ public class PlayTests : Play
         Assert.True(panel.mallMoneyScript.gameObject.activeSelf);
         Assert.True(panel.isGamePause);
         Assert.Equal(time, panel.fishPool.leftTimeText.text);
+
+        // The diamond mall opened from it, and closed, leaves it paused too.
+        Run("enter", "enter", "back", "wait 2");
+        Assert.False(panel.mallGoldScript.gameObject.activeSelf);
+        Assert.True(panel.isGamePause);
+        Assert.Equal(time, panel.fishPool.leftTimeText.text);
     }
 
     [Fact]
@@ -273,6 +279,11 @@ public class PlayTests : Play
         Assert.Equal("Cannon3", panel.cannon.name);
         Run("up");
         Assert.Equal("Cannon1", panel.cannon.name);
+
+        // A switch made while the cannon fires is kept too.
+        Run("enter", "wait 0.5", "up", "wait 0.5");
+        Assert.Equal("Cannon2", panel.cannon.name);
+        Assert.Equal(2, LevelLoader.usedCannonIndex);
     }
 
     [Fact]
