@@ -203,7 +203,6 @@ public class Bullet : MonoBehaviour
 					angle=90+angle;				
 				}else {
 					angle=360-angle;
-					angle=angle;	
 				}
 			}else if(pos.x >= 6.4){
 				if(angle<90){

@@ -5,7 +5,4 @@ using UnityEngine;
 /// </summary>
 public class EffectEnd : StateMachineBehaviour
 {
-	public EffectEnd()
-		: base()
-    { }
 }

@@ -4,9 +4,6 @@ using UnityEngine;
 /// MonoBehaviour whose Start and Update are empty.
 /// </summary>
 public class EnergeAttack : MonoBehaviour {
-	public EnergeAttack ()
-		: base()
-    { }
 
 	// Use this for initialization
 	void Start () {

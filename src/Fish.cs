@@ -119,7 +119,7 @@ public class Fish : MonoBehaviour
 		if( UnityEngine.Random.Range(0, 100) < 20 ){
 			LevelLoader.controlPanel.fishPool.PlayFishDie();
 		}
-		Text coinDrop = Instantiate(LevelLoader.controlPanel.coinDrop, position2, Quaternion.identity, LevelLoader.controlPanel.coinDrop.transform.parent) as Text;
+		Text coinDrop = Instantiate(LevelLoader.controlPanel.coinDrop, position2, Quaternion.identity, LevelLoader.controlPanel.coinDrop.transform.parent);
 		coinDrop.text = "x" + amount;
 		coinDrop.DOFade(0, 0.3f).SetDelay(0.8f).OnComplete(() => {
 			Destroy(coinDrop.gameObject);
@@ -127,30 +127,29 @@ public class Fish : MonoBehaviour
 		coinDrop.gameObject.SetActive(true);
 		for( int a = 0; a < goldCount; a++ ){
 			Vector3 parentPos = new Vector3(position.x, position.y, position.z);
-			GameObject gold3 = Instantiate(LevelLoader.GetGoldEffect(1), parentPos, Quaternion.identity, parent) as GameObject;
-			gold3.transform.localScale = new Vector3(scale, scale);
+			GameObject gold = Instantiate(LevelLoader.GetGoldEffect(1), parentPos, Quaternion.identity, parent);
+			gold.transform.localScale = new Vector3(scale, scale);
 			parentPos.x += UnityEngine.Random.Range(0.5f, 1.5f) * (UnityEngine.Random.Range(0, 100) < 50 ? -1f : 1f);
 			parentPos.y += UnityEngine.Random.Range(0.5f, 1f);
-			Sequence s2 = DOTween.Sequence();
-			s2.id = "count " + datum.fishName + " " + goldCount;
-			float durt = 0;
+			Sequence s = DOTween.Sequence();
+			s.id = "count " + datum.fishName + " " + goldCount;
 			// Each coin first moves out to a random spot during a quarter of the flight, then
 			// jumps to the fixed counter position.
-			s2.Insert(durt + dur * 0.25f, gold3.transform.DOJump(new Vector3(-4.35f, -3.35f), 1f, 3, dur * 0.75f));
-			s2.Insert(durt, gold3.transform.DOMove(parentPos, dur * 0.25f));
-			s2.Insert(durt + dur * 0.25f, gold3.transform.DOScale(1.2f * scale, dur * 0.25f));
-			s2.Insert(durt + dur * 0.5f, gold3.transform.DOScale(0.3f * scale, dur * 0.5f));
+			s.Insert(dur * 0.25f, gold.transform.DOJump(new Vector3(-4.35f, -3.35f), 1f, 3, dur * 0.75f));
+			s.Insert(0, gold.transform.DOMove(parentPos, dur * 0.25f));
+			s.Insert(dur * 0.25f, gold.transform.DOScale(1.2f * scale, dur * 0.25f));
+			s.Insert(dur * 0.5f, gold.transform.DOScale(0.3f * scale, dur * 0.5f));
 			// Only the last coin credits the score, so the money is added once per kill, not once
 			// per coin.
 			if( a == goldCount - 1 ){
-				s2.OnComplete(() => {
+				s.OnComplete(() => {
 					AddScore();
-					Destroy(gold3.gameObject);
+					Destroy(gold.gameObject);
 				});
 			}
 			else{
-				s2.OnComplete(() => {
-					Destroy(gold3.gameObject);
+				s.OnComplete(() => {
+					Destroy(gold.gameObject);
 				});
 			}
 		}
@@ -193,8 +192,6 @@ public class Fish : MonoBehaviour
 			text.text = "+" + amount;
 		}
 		moneyAddShow.SetActive(true);
-		Vector3 moneyAddPos = moneyAddShow.transform.position;
-		moneyAddShow.transform.position = moneyAddPos;
 		text.GetComponent<Animation>().Stop();
 		text.GetComponent<Animation>().Play();
 	}
@@ -225,7 +222,6 @@ public class Fish : MonoBehaviour
 		if( tweener != null ){
             tweener.timeScale = 0f;
 		}
-		Transform parent = transform;
         if( moneyCircle ){
             moneyCircle.transform.DOScale(0.1f, 0.5f);
         }
@@ -234,11 +230,11 @@ public class Fish : MonoBehaviour
 			LevelLoader.controlPanel.fishPool.AddSp(0.01f);
 		}
         if( showMoney ){
-			OnMoneyAppear(score, parent.position, parent.parent);
+			OnMoneyAppear(score, transform.position, transform.parent);
 		}
 		if( score != null && LevelLoader.controlPanel != null && LevelLoader.controlPanel.fishPool != null ){
 			QuestsScript questScript = LevelLoader.controlPanel.fishPool.quests;
-			if( LevelLoader.controlPanel.fishPool.quests != null ){
+			if( questScript != null ){
 				questScript.KillFish(datum);
 				if( questScript.showHintPanel == false ){
 					LevelLoader.controlPanel.fishPool.checkJiangquanDrop();

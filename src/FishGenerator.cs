@@ -128,8 +128,8 @@ public class FishGenerator : MonoBehaviour
         }
         if (leftTimeText != null)
         {
-            leftTime = (float) level.maxTime;
-            this.maxLeftTime = (float) level.maxTime;
+            leftTime = level.maxTime;
+            this.maxLeftTime = level.maxTime;
             // A negative maxTime means the level has no time limit. leftTime stays negative, so
             // the countdown branch in Update never runs.
             if (leftTime < 0)
@@ -204,51 +204,45 @@ public class FishGenerator : MonoBehaviour
         {
             if (child.tag == "Fish")
             {
-                Fish fsh = null;
                 if (child.gameObject.activeSelf)
                 {
                     Fish fish = child.GetComponent<Fish>();
-                    fsh = fish;
                     if (fish != null)
                     {
-                        if (fsh.tweener != null)
+                        if (fish.tweener != null)
                         {
-                            fsh.tweener.timeScale = freeze ? 0 : 1;
+                            fish.tweener.timeScale = freeze ? 0 : 1;
                         }
                     }
                 }
             }
             else if (child.tag == "Bullet")
             {
-                Bullet bul = null;
                 if (child.gameObject.activeSelf)
                 {
                     Bullet bullet = child.GetComponent<Bullet>();
-                    bul = bullet;
                     if (bullet != null)
                     {
-                        if (bul.tweener != null)
+                        if (bullet.tweener != null)
                         {
-                            bul.tweener.timeScale = freeze ? 0 : 1;
+                            bullet.tweener.timeScale = freeze ? 0 : 1;
                         }
                     }
                 }
             }
             else if (child.tag == "Yuzhen")
             {
-                Fish yuzhen = null;
                 for (int i = 0; i < child.childCount; i++)
                 {
                     Transform fishChild = child.GetChild(i);
                     if (fishChild.gameObject.activeSelf)
                     {
                         Fish fish = fishChild.GetComponent<Fish>();
-                        yuzhen = fish;
                         if (fish != null)
                         {
-                            if (yuzhen.tweener != null)
+                            if (fish.tweener != null)
                             {
-                                yuzhen.tweener.timeScale = freeze ? 0 : 1;
+                                fish.tweener.timeScale = freeze ? 0 : 1;
                             }
                         }
                     }
@@ -344,7 +338,7 @@ public class FishGenerator : MonoBehaviour
         // the window. The start is then moved one step ahead, so it fires again one period later.
         if(countTime>=startJiangquanDropTime&& oldTime<startJiangquanDropTime && countTime<endJiangquanDropTime)
         {
-            startJiangquanDropTime += (float)(periodJiangquanDropTimeRate * maxLeftTime);
+            startJiangquanDropTime += periodJiangquanDropTimeRate * maxLeftTime;
             if(this.canJiangquanDropChance<this.level.jiangquanDropChance)
             {
                 this.canJiangquanDropChance += this.level.jiangquanDropChance * 0.1f;
@@ -458,7 +452,7 @@ public class FishGenerator : MonoBehaviour
                         Mathf.FloorToInt(leftTime % 60));
                     Vector3 scale = hpBar.transform.localScale;
                     // The time bar shrinks from 1 to 0 as a share of the scaled limit.
-                    scale.x = (float) leftTime / maxLeftTime;
+                    scale.x = leftTime / maxLeftTime;
                     hpBar.transform.localScale = scale;
                 }
             }
@@ -678,30 +672,29 @@ public class FishGenerator : MonoBehaviour
     {
         // Fish are built paused and inactive; FishAppear activates them and plays the tween.
         var fishChild = fish.GetComponent<Fish>();
-        fish = fishChild.gameObject;
         fishChild.transform.position = paths[0];
         fish.name = name;
         fishChild.Reborn();
         // Speed-based tween, so speed is in units per second and not a duration.
-        var tweenter = fish.transform.DOPath(paths.ToArray(), speed, PathType.CatmullRom, PathMode.Sidescroller2D)
+        var tweener = fish.transform.DOPath(paths.ToArray(), speed, PathType.CatmullRom, PathMode.Sidescroller2D)
             .SetEase(Ease.Linear)
             .SetLookAt(0.02f)
             .SetSpeedBased();
         // Reaching the end of the path removes the fish through OnDie.
-        tweenter.OnComplete(delegate
+        tweener.OnComplete(delegate
         {
             fishChild.OnDie(null, false);
         });
         // After each step the tween and both animators get the same random speed factor, 0.8 to
         // 1.2, so the swim animation matches the movement.
-        tweenter.OnStepComplete(delegate
+        tweener.OnStepComplete(delegate
         {
             var f = UnityEngine.Random.Range(0.8f,1.2f);
-            tweenter.timeScale = f;
+            tweener.timeScale = f;
             fishChild.cAnimator.speed = f;
             fishChild.cShadowAnimator.speed = f;
         });
-        fishChild.tweener = tweenter;
+        fishChild.tweener = tweener;
         fish.transform.parent = parent;
 
 
@@ -986,19 +979,16 @@ public class FishGenerator : MonoBehaviour
         // A copy of the sprite, tinted black at half alpha, is drawn one order below the fish as
         // its shadow.
         var lightObj = Instantiate(fishTrans, fishTrans);
-        var lightTrans = lightObj.GetComponent<SpriteRenderer>();
-        lightTrans.sortingOrder = spriteRenderer.sortingOrder - 1;
+        var lightRenderer = lightObj.GetComponent<SpriteRenderer>();
+        lightRenderer.sortingOrder = spriteRenderer.sortingOrder - 1;
 
         // sortingOrder / 800 is integer division, so orders below 800 (every one set above) give
         // scaleAtt 0.003, and the shadow is scaled by 1.097.
-        var scaleAtt = 0.003f + lightTrans.sortingOrder / 800 * 0.01f;
+        var scaleAtt = 0.003f + lightRenderer.sortingOrder / 800 * 0.01f;
         var scaleOff = new Vector3(-spriteRenderer.sprite.texture.width * scaleAtt,
             -spriteRenderer.sprite.texture.height * scaleAtt, light.z);
         lightObj.localScale *= 1.1f - scaleAtt;
-        var col = lightTrans.color;
-
-        col = new Color(0, 0, 0, 0.5f);
-        lightTrans.color = col;
+        lightRenderer.color = new Color(0, 0, 0, 0.5f);
         #endregion
         
         fishChild.Reborn();

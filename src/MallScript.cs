@@ -19,13 +19,13 @@ public abstract class MallScript : MonoBehaviour {
 	public void HideMall() {
 		ControlPanelScript panel = LevelLoader.controlPanel;
 		if(panel.uiMode == 1 && !panel.mallMoneyScript.gameObject.activeSelf && !panel.mallGoldScript.gameObject.activeSelf) {
-			LevelLoader.controlPanel.fishPool.GetComponent<FishGenerator>().Resume();
+			LevelLoader.controlPanel.fishPool.Resume();
 		}
 	}
 
 	public virtual void ShowMall () {
 		if(LevelLoader.controlPanel.uiMode == 1) {
-			LevelLoader.controlPanel.fishPool.GetComponent<FishGenerator>().Pause();
+			LevelLoader.controlPanel.fishPool.Pause();
 		}
 		gameObject.SetActive (true);
 

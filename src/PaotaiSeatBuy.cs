@@ -33,7 +33,7 @@ public class PaotaiSeatBuy : MonoBehaviour {
     void OnDisable()
     {
         if (LevelLoader.controlPanel.fishPool != null)
-            LevelLoader.controlPanel.fishPool.GetComponent<FishGenerator>().Resume();
+            LevelLoader.controlPanel.fishPool.Resume();
     }
 
     /// <summary>
