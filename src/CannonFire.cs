@@ -56,9 +56,8 @@ public class CannonFire : MonoBehaviour
       bool auto = c.autoFire;
       c.autoFire = false;
       cannon.SetActive(false);
-      GameObject cannon2 = LevelLoader.controlPanel.cannons[index - 1];
-      LevelLoader.controlPanel.cannon = cannon2;
-      cannon = cannon2;
+      cannon = LevelLoader.controlPanel.cannons[index - 1];
+      LevelLoader.controlPanel.cannon = cannon;
       cannon.SetActive(true);
       // Auto fire carries over to the new cannon only if its index is within the unlocked range,
       // where it is also saved as the used cannon.
@@ -102,28 +101,28 @@ public class CannonFire : MonoBehaviour
 			anima.Play();
 		}
 		if(moveDir!=MOVE_DIRECTION_HOLD){
-			float ddd=moveDir==MOVE_DIRECTION_LEFT?2f:-2f;
+			float step=moveDir==MOVE_DIRECTION_LEFT?2f:-2f;
 			float fps = ShowFps.fps;
 			// A reading below 1 fps is treated as 30, which avoids dividing by zero.
 			if(fps<1){
 				fps=30;
 			}
 			//动画放下 速度问题
-			ddd=ddd*30/fps;
-			Vector3 transform = rotatedOne.transform.eulerAngles;
-			transform.z+=90;
-			transform.z=transform.z%360;
-			transform.z+=ddd;
+			step=step*30/fps;
+			Vector3 angles = rotatedOne.transform.eulerAngles;
+			angles.z+=90;
+			angles.z=angles.z%360;
+			angles.z+=step;
 			// The aim is kept within 0..180 degrees, measured with the +90 offset; stepping past
 			// either end wraps to the opposite end.
-			if(transform.z>=180){
-				transform.z=-89;
-				rotatedOne.transform.eulerAngles=transform;
-			}else if(transform.z<0){
-				transform.z=89;
-				rotatedOne.transform.eulerAngles=transform;
+			if(angles.z>=180){
+				angles.z=-89;
+				rotatedOne.transform.eulerAngles=angles;
+			}else if(angles.z<0){
+				angles.z=89;
+				rotatedOne.transform.eulerAngles=angles;
 			}
-			rotatedOne.transform.Rotate(0, 0, ddd);
+			rotatedOne.transform.Rotate(0, 0, step);
 		}
 	}
 	public void StartFire()
@@ -141,9 +140,8 @@ public class CannonFire : MonoBehaviour
 		{
 			return;
 		}
-    bool futou=LevelLoader.controlPanel.fishPool.isEnergeAttack;
-    float cost= this.cost;
-    if(futou && LevelLoader.money>=cost){
+    bool isEnerge=LevelLoader.controlPanel.fishPool.isEnergeAttack;
+    if(isEnerge && LevelLoader.money>=cost){
       // Each shot during an energy attack takes 0.05 off the energy meter.
       LevelLoader.controlPanel.fishPool.AddSp(-0.05f);
     }
@@ -152,15 +150,15 @@ public class CannonFire : MonoBehaviour
 		if(LevelLoader.money<cost)
 		{
 			autoFire=false;
-			MallMoneyScript script1=LevelLoader.controlPanel.mallMoneyScript;
-			if (script1.gameObject.activeSelf == false)
+			MallMoneyScript mall=LevelLoader.controlPanel.mallMoneyScript;
+			if (mall.gameObject.activeSelf == false)
 			{
-        script1.gameObject.SetActive(true);
+        mall.gameObject.SetActive(true);
         pool.GetComponent<FishGenerator>().Pause();
 			}
 			return;
 		}
-		LevelLoader.money-=(int)cost;
+		LevelLoader.money-=cost;
 		Text text=LevelLoader.controlPanel.coinUse;
 		// A cloned label shows the coin cost and floats away for 0.5 seconds before it is
 		// destroyed.
@@ -172,26 +170,26 @@ public class CannonFire : MonoBehaviour
 			Destroy(text.gameObject);
 		});
 
-    foreach (Transform transform in this.transform)
+    foreach (Transform outter in this.transform)
     {
       // One bullet is fired from each child tagged BulletOutter.
-      if (transform.tag == "BulletOutter")
+      if (outter.tag == "BulletOutter")
       {
         string name = "Bullet" + cannonId;
         GameObject go=null;
         var bullet = GetFromPool(name, pool.transform);
         // A new bullet is instantiated only when the pool has none idle.
         if(bullet==null){
-          go = Instantiate(bulletPositionObj, transform.position, Quaternion.identity, pool.transform);
+          go = Instantiate(bulletPositionObj, outter.position, Quaternion.identity, pool.transform);
           go.SetActive(true);
           bullet=go.GetComponent<Bullet>();
         }
 						// An energy bullet hides its normal sprite and carries an attached "extr"
 						// effect; Bullet looks it up by that name.
-						if(futou){//电击
+						if(isEnerge){//电击
 							bullet.isEnerge=true;
 							bullet.transform.FindChild("Bullet2").gameObject.SetActive(false);
-							GameObject go2 = Instantiate(energe,transform.position,Quaternion.identity,bullet.transform);
+							GameObject go2 = Instantiate(energe,outter.position,Quaternion.identity,bullet.transform);
 							go2.name="extr";
               AudioSource[] audios = go2.GetComponents<AudioSource>();
 							foreach (var audio in audios)
@@ -205,14 +203,13 @@ public class CannonFire : MonoBehaviour
 						}
             
             go=bullet.gameObject;
-            go.transform.position = transform.position;
+            go.transform.position = outter.position;
 						bullet.valid = true;
 						bullet.colli.enabled = true;
 						bullet.colli.isTrigger = true;
 						go.SetActive(true);
             go.name=name;
-            var q = rotatedOne.transform.rotation;
-            go.transform.eulerAngles = q.eulerAngles;
+            go.transform.eulerAngles = rotatedOne.transform.rotation.eulerAngles;
             // Damage equals the shot's coin cost.
             bullet.damage=this.cost;
 						bullet.score = textScore;

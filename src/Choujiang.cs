@@ -44,7 +44,7 @@ public class Choujiang : MonoBehaviour {
 				isChoosing=true;
 				// Random.Range with ints excludes the max, giving 0..98. The chances should add up
 				// to 99 or more, or citem stays null.
-				int chu=UnityEngine.Random.Range(0,99);
+				int roll=UnityEngine.Random.Range(0,99);
 
 				int index=9;
 				ChoujiangItem citem=null;
@@ -53,12 +53,12 @@ public class Choujiang : MonoBehaviour {
 					ChoujiangItem item = LevelLoader.choujiangItems[i];
 					// Cumulative pick. Example: chances 50 and 49 with a roll of 60: the first
 					// fails, 60-50 is 10, and 10 is below 49, so the second is chosen.
-					if(item.chn>chu ){
+					if(item.chance>roll ){
 						citem=item;
 						index=i;
 						break;
 					}
-					chu-=item.chn;
+					roll-=item.chance;
 				}
 				LevelLoader.jiangquan--;
 				jiangquan.text=LevelLoader.jiangquan+"";

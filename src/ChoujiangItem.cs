@@ -5,7 +5,7 @@ public class ChoujiangItem {
 	public string icon{get;private set;}
 	public string desc{get;private set;}
 	public int[] gain{get;private set;}
-	public int chn{get;private set;}
+	public int chance{get;private set;}
 	public void LoadXmlNode(XmlNode node){
 			icon=node.Attributes["icon"].Value;
 			desc=node.Attributes["desc"].Value;
@@ -19,6 +19,6 @@ public class ChoujiangItem {
 				gain[i]=int.Parse(strs[i]);//"1,200"  1 钱，2 钻石
 			}
 			// chance is a weight out of about 99, used in the cumulative draw.
-			chn=int.Parse(node.Attributes["chance"].Value);
+			chance=int.Parse(node.Attributes["chance"].Value);
 	}
 }

@@ -243,15 +243,15 @@ public class ControlPanelScript : MonoBehaviour
     /// <summary>
     /// Only modes 0 and 1 are handled; any other uiMode ignores input.
     /// </summary>
-    private void Click(int keyCode, bool v,EventType type)
+    private void Click(int keyCode, bool fromSys,EventType type)
     {
         if (uiMode == UI_MODE_INTRO)
         {
-            ClickInUIIntro(keyCode, v, type);
+            ClickInUIIntro(keyCode, fromSys, type);
         }
         else if (uiMode == UI_MODE_GAME)
         {
-            ClickInUIGame(keyCode, v, type);
+            ClickInUIGame(keyCode, fromSys, type);
         }
     }
 
@@ -384,7 +384,7 @@ public class ControlPanelScript : MonoBehaviour
                 // autofire.
                 if (cannonIndex > LevelLoader.unlockedCannonIndex)
                 {
-                    fishPool.GetComponent<FishGenerator>().Pause();
+                    fishPool.Pause();
                     paotaiItemBuyHint.cannonDatum = LevelLoader.GetCannonDatum(LevelLoader.usingCannonSeatIndex + 1);
                     paotaiItemBuyHint.cannonIcon.sprite = LevelLoader.GetCannonIcon((LevelLoader.usingCannonSeatIndex + 1) * 10 + cannonIndex);
                     paotaiItemBuyHint.cannonIcon.SetNativeSize();
@@ -521,7 +521,7 @@ public class ControlPanelScript : MonoBehaviour
                             {
                                 LevelLoader.diamond -= 10;
                                 LevelLoader.skill1Count += 3;
-                                fishPool.GetComponent<FishGenerator>().Resume();
+                                fishPool.Resume();
                             };
                         }
                         else
@@ -549,7 +549,7 @@ public class ControlPanelScript : MonoBehaviour
                 {
                     return;
                 }
-                fishPool.GetComponent<FishGenerator>().Pause();
+                fishPool.Pause();
                 hintDialog.gameObject.SetActive(true);
                 hintDialog.title.text = "提示";
                 hintDialog.hint.text = "是否离开关卡？";
@@ -754,7 +754,7 @@ public class ControlPanelScript : MonoBehaviour
        
          if (fishPool != null)
         {
-            fishPool.GetComponent<FishGenerator>().Pause();
+            fishPool.Pause();
         }
 
         this.hintDialog.title.text = title;

@@ -230,13 +230,13 @@ public class GameModChoose : MonoBehaviour {
                 {
                     // These arrays are indexed by choosed - 1, so rooms 1 to 3 map to entries 0 to
                     // 2.
-                    string[] mutex = new string[] { "20", "60", "100" };
+                    string[] multiples = new string[] { "20", "60", "100" };
                     string[] names = new string[] { "飞鹤", "龙岩", "青龙" };
                     // The confirm action opens the cannon-seat panel with seat choosed + 1
                     // selected, which is the seat that unlocks this room.
                     script.DoDialogHint(
-                        "开启" + mutex[choosed - 1] + "倍场",
-                        "<size=30>开启" + mutex[choosed - 1] + "倍场\n需要解锁</size>:<b><size=40><color=yellow>【" + names[choosed - 1] + "】</color></size></b><size=30>炮台</size>",
+                        "开启" + multiples[choosed - 1] + "倍场",
+                        "<size=30>开启" + multiples[choosed - 1] + "倍场\n需要解锁</size>:<b><size=40><color=yellow>【" + names[choosed - 1] + "】</color></size></b><size=30>炮台</size>",
                         () => { script.paotai.choosed = choosed + 1; script.paotai.gameObject.SetActive(true); },
                         () => { },
                         "前往",
@@ -299,11 +299,11 @@ public class GameModChoose : MonoBehaviour {
         Animation ani = menuItems[choosed].GetComponent<Animation>();
         ani.wrapMode = WrapMode.Loop;
         ani.Play();
-        foreach (var var in menuItems)
+        foreach (var item in menuItems)
         {
-            if (var != null && var != menuItems[choosed])
+            if (item != null && item != menuItems[choosed])
             {
-                var.GetComponent<Animation>().wrapMode = WrapMode.Once;
+                item.GetComponent<Animation>().wrapMode = WrapMode.Once;
             }
         }
 

@@ -90,9 +90,9 @@ public class LevelDatum
         // Fixed fish entries are separated by ';'. Blank entries are skipped.
         if (mainNode.Attributes["fishs"] != null)
         {
-            foreach (var var in mainNode.Attributes["fishs"].Value.Split(';'))
+            foreach (var entry in mainNode.Attributes["fishs"].Value.Split(';'))
             {
-                if (string.IsNullOrEmpty(var.Trim()))
+                if (string.IsNullOrEmpty(entry.Trim()))
                 {
                     continue;
                 }
@@ -101,12 +101,12 @@ public class LevelDatum
                 try
                 {
                     RefreshFishTimeDatum datum = new RefreshFishTimeDatum();
-                    datum.LoadNormal(var);
+                    datum.LoadNormal(entry);
                     fishs.Add(datum);
                 }
                 catch (System.Exception e)
                 {
-                    Debug.Log("in " + var + " of Level " + level);
+                    Debug.Log("in " + entry + " of Level " + level);
                     Debug.LogException(e);
                 }
             }
@@ -116,9 +116,9 @@ public class LevelDatum
         if (mainNode.Attributes["random"] != null)
         {
             // Random fish entries are separated by '|'. They are appended after the fixed entries.
-            foreach (var var in mainNode.Attributes["random"].Value.Split('|'))
+            foreach (var entry in mainNode.Attributes["random"].Value.Split('|'))
             {
-                if (string.IsNullOrEmpty(var.Trim()))
+                if (string.IsNullOrEmpty(entry.Trim()))
                 {
                     continue;
                 }
@@ -126,12 +126,12 @@ public class LevelDatum
                 try
                 {
                     RefreshFishTimeDatum datum = new RefreshFishTimeDatum();
-                    datum.LoadRandom(var);
+                    datum.LoadRandom(entry);
                     fishs.Add(datum);
                 }
                 catch (System.Exception e)
                 {
-                    Debug.Log("in " + var + " of Level " + level);
+                    Debug.Log("in " + entry + " of Level " + level);
                     Debug.LogException(e);
                 }
             }

@@ -19,38 +19,38 @@ public class QuestTarget {
 
     public void LoadNode(XmlNode n)
     {
-        string f = n.Attributes["targetFish"] == null ? string.Empty : n.Attributes["targetFish"].Value.Trim();
-        if (f.Length > 0)
+        string targetFish = n.Attributes["targetFish"] == null ? string.Empty : n.Attributes["targetFish"].Value.Trim();
+        if (targetFish.Length > 0)
         {
             // targetFish has the form "id,count;id,count". An entry that fails to parse, or whose
             // id repeats, is logged and skipped, and the other entries still load.
-            string[] f2 = f.Split(';');
-            foreach (string f3 in f2)
+            string[] entries = targetFish.Split(';');
+            foreach (string entry in entries)
             {
-                string[] f4 = f3.Split(',');
+                string[] idCount = entry.Split(',');
                 try
                 {
-                    fishs.Add(f4[0], int.Parse(f4[1]));
+                    fishs.Add(idCount[0], int.Parse(idCount[1]));
                 }
                 catch (System.Exception e)
                 {
-                    Debug.Log(e.Message + f);
+                    Debug.Log(e.Message + targetFish);
                 }
             }
         }
 
-        string m = n.Attributes["targetMoney"] == null ? string.Empty : n.Attributes["targetMoney"].Value.Trim();
-        if (m.Length > 0)
+        string targetMoney = n.Attributes["targetMoney"] == null ? string.Empty : n.Attributes["targetMoney"].Value.Trim();
+        if (targetMoney.Length > 0)
         {
             // targetMoney and targetScore are parsed without a catch, so a non-numeric value
             // throws out of LoadNode.
-            money = int.Parse(m);
+            money = int.Parse(targetMoney);
         }
 
-        string mc = n.Attributes["targetScore"] == null ? string.Empty : n.Attributes["targetScore"].Value.Trim();
-        if (mc.Length > 0)
+        string targetScore = n.Attributes["targetScore"] == null ? string.Empty : n.Attributes["targetScore"].Value.Trim();
+        if (targetScore.Length > 0)
         {
-            score = int.Parse(mc);
+            score = int.Parse(targetScore);
         }
     }
 }

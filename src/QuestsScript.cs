@@ -149,8 +149,8 @@ public class QuestsScript : MonoBehaviour {
         if (quest.fishs.Count == 0)
             return;
 
-        int t = 0;
-        int c = 0;
+        int total = 0;
+        int caught = 0;
         int idx;
         
         //找到鱼的数量
@@ -168,13 +168,13 @@ public class QuestsScript : MonoBehaviour {
             {
                 if(k == fishd.fishId)
                 {
-                    Transform f = fishs.transform.FindChild(string.Empty + i);
-                    for(int j=0; j<f.transform.childCount; j++)
+                    Transform row = fishs.transform.FindChild(string.Empty + i);
+                    for(int j=0; j<row.transform.childCount; j++)
                     {
-                        Transform y = f.transform.GetChild(j);
-                        if(y.name == "Count")
+                        Transform child = row.transform.GetChild(j);
+                        if(child.name == "Count")
                         {
-                            y.GetComponent<Text>().text = idx + "/" + quest.fishs[k];
+                            child.GetComponent<Text>().text = idx + "/" + quest.fishs[k];
                         }
                     }
                 }
@@ -184,14 +184,14 @@ public class QuestsScript : MonoBehaviour {
                 }
 
                 //当目标鱼类型有多个时
-                c += fishCount[k];
-                t += quest.fishs[k];
+                caught += fishCount[k];
+                total += quest.fishs[k];
                 if (allFound && fishCount[k] < quest.fishs[k]) allFound = false;
             }
             // The bar shows the total caught over the total required. Catches above a target still
             // add to the total, so the bar can fill before every target is met; passing needs
             // allFound.
-            prog.x = (c+0f)/t;
+            prog.x = (caught+0f)/total;
             if (prog.x > 1f)
                 prog.x = 1f;
             progress.transform.localScale = prog;
@@ -291,14 +291,14 @@ public class QuestsScript : MonoBehaviour {
                 FishDatum fd = LevelLoader.allFishsDatumById[k];
                 for (int j = 0; j < qf.transform.childCount; j++)
                 {
-                    Transform y = qf.transform.GetChild(j);
-                    if (y.name == "Image")
+                    Transform child = qf.transform.GetChild(j);
+                    if (child.name == "Image")
                     {
-                        y.GetComponent<Image>().sprite = LevelLoader.GetFishIcon(int.Parse(fd.icon));
+                        child.GetComponent<Image>().sprite = LevelLoader.GetFishIcon(int.Parse(fd.icon));
                     }
-                    else if (y.name == "Count")
+                    else if (child.name == "Count")
                     {
-                        y.GetComponent<Text>().text = 0 + "/" + quest.fishs[k];
+                        child.GetComponent<Text>().text = 0 + "/" + quest.fishs[k];
                     }
                 }
 

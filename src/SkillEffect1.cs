@@ -76,28 +76,28 @@ public class SkillEffect1 : MonoBehaviour {
                         continue;
                     if (!itr.gameObject.activeSelf)
                         continue;
-                    Fish l = itr.gameObject.GetComponent<Fish>();
-                    if (l.catched)
+                    Fish fish = itr.gameObject.GetComponent<Fish>();
+                    if (fish.catched)
                         continue;   //已经被捕获
 
                     if (!LevelLoader.InScreen(itr.position))
                         continue;
 
-                    l.SetCollisEnable(false);
-                    l.catched = true;  //不可移动
+                    fish.SetCollisEnable(false);
+                    fish.catched = true;  //不可移动
 
                     // Fish inside a group may have no tweener, so it is null-checked here but not
                     // for loose fish.
-                    if (l.tweener != null)
-                        l.tweener.timeScale = 0;
-                    l.OnHit(false);
+                    if (fish.tweener != null)
+                        fish.tweener.timeScale = 0;
+                    fish.OnHit(false);
                     //屏幕内的添加到catchedFishs
-                    catchedFishs.Add(l);
+                    catchedFishs.Add(fish);
 
                     itr.gameObject.GetComponent<Collider2D>().enabled = false;
                     //中心位置
-                    if(l.tweener != null)
-                        l.tweener.Pause();
+                    if(fish.tweener != null)
+                        fish.tweener.Pause();
                     itr.gameObject.transform.DOMove(transform.position, delay).SetEase(Ease.Linear);
                 }
             }
@@ -108,13 +108,13 @@ public class SkillEffect1 : MonoBehaviour {
     public void KillAllFish()
     {
         int money = 0;
-        foreach (Fish l in catchedFishs)
+        foreach (Fish fish in catchedFishs)
         {
-            l.OnDie(score, false);
+            fish.OnDie(score, false);
             //统计死亡鱼的money
-            money += l.datum.money;
+            money += fish.datum.money;
             //Money's Tweener
-            l.OnMoneyAppear(score, transform.position, fishPool.transform, true);
+            fish.OnMoneyAppear(score, transform.position, fishPool.transform, true);
         }
         catchedFishs.Clear();
     }

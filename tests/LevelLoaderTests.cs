@@ -30,7 +30,7 @@ public class LevelLoaderTests : Play
         Assert.All(LevelLoader.cannons, c => Assert.Equal(8, c.cost.Length));
         Assert.Equal(32, LevelLoader.cannonIcons.Count);
         Assert.Equal(10, LevelLoader.choujiangItems.Count);
-        Assert.True(LevelLoader.choujiangItems.Sum(i => i.chn) >= 99);
+        Assert.True(LevelLoader.choujiangItems.Sum(i => i.chance) >= 99);
         // The fish prefabs come with their data.
         LevelLoader.CheckFishLoading();
         Assert.Equal(3, LevelLoader.isFishLoadingSucc);
