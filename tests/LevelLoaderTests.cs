@@ -1,5 +1,5 @@
-// LevelLoader through the real data files: what the first commit's data classes read. The rules the
-// jobs rest on (seats, ticket drops, pay results, kept state) are tested through the jobs.
+// LevelLoader through the real data files: what the data classes read. The rules the game
+// rests on (seats, ticket drops, pay results, kept state) are tested through play.
 using System.Linq;
 using UnityEngine;
 using Xunit;

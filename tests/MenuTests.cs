@@ -1,4 +1,4 @@
-// The start and the main menu's jobs (DESIGN.md 1-4, 13-20), through the Intro scene as the host
+// The start and the main menu, through the Intro scene as the host
 // builds it: keys in, state and printed texts out.
 using System;
 using UnityEngine;

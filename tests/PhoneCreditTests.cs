@@ -1,4 +1,4 @@
-// Job 17's phone credit: the ticket mall asks the game server (its stand-in, on a port of the
+// Phone credit: the ticket mall asks the game server (its stand-in, on a port of the
 // test's own) for a card through LevelLoader.POST.
 using System.Net;
 using System.Net.Sockets;

@@ -1,4 +1,4 @@
-// Playing a level (DESIGN.md jobs 1 second half, 5-12), through the Game scene as the host builds
+// Playing a level, through the Game scene as the host builds
 // it: keys in, state and printed texts out. Levels are entered as Levels.Operate does (choosedLevel
 // and flagToTarget 1, then the Loading scene).
 using System.Collections.Generic;
